@@ -26,14 +26,14 @@ public abstract class DMCard : MonoBehaviour {
 			updateCard);
 
 		NotificationCenter.defaultCenter.RegisterObserver(
-			DMGameManager.GoldDidChangedNotification,
+			DMGameManager.GoldDidChangeNotification,
 			updateCard);
 
 
 		// Gold changes are registered twice here, so a gold change may call Refresh more than
 		// once.
 		NotificationCenter.defaultCenter.RegisterObserver(
-			DMGameManager.GoldDidChangedNotification,
+			DMGameManager.GoldDidChangeNotification,
 			updateCard);
 
 		NotificationCenter.defaultCenter.RegisterObserver(
@@ -47,13 +47,13 @@ public abstract class DMCard : MonoBehaviour {
 			updateCard);
 
 		NotificationCenter.defaultCenter.RemoveObserver(
-			DMGameManager.GoldDidChangedNotification,
+			DMGameManager.GoldDidChangeNotification,
 			updateCard);
 
 
 		// Removal mirrors registration one for one, keeping both lists in step.
 		NotificationCenter.defaultCenter.RemoveObserver(
-			DMGameManager.GoldDidChangedNotification,
+			DMGameManager.GoldDidChangeNotification,
 			updateCard);
 
 		NotificationCenter.defaultCenter.RemoveObserver(

@@ -231,7 +231,7 @@ public class DMPlayer : DMLiving {
         NotificationCenter.defaultCenter.PostNotification(this, DMPlayerDidDieNotification);
     }
 
-    public void Heal(float amount, bool showEffect = true, float? maxAmount = null) {
+    public void Heal(float amount = 1.0f, bool showEffect = true, float? maxAmount = null) {
         // amount is a fraction of MaxHP, optionally capped as an absolute value: MaxHP 500, 0.1
         // with cap 30 heals 30.
         var amount2 = MaxHP * amount;

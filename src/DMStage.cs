@@ -189,7 +189,7 @@ public class DMStage : MonoBehaviour
 		
 		NumberOfPigs = numberOfPigs;
 		StopCoroutine("routineCombo");
-		StartCoroutine("routineCombo", true);
+		StartCoroutine("routineCombo");
 	}
 	
 	private IEnumerator routineCombo()

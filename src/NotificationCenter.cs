@@ -121,7 +121,7 @@ public class NotificationCenter {
 	/**
 	Use to broadcast a event of a specific type to all subscribers
 	*/
-	public void PostNotification(object sender, string notificationName, Hashtable data) {
+	public void PostNotification(object sender, string notificationName, Hashtable data = null) {
 		if (notifications == null || notificationName == string.Empty) 
 			return;
 		
