@@ -3,7 +3,6 @@
 // by the start (play/), as a person's touches would be.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using UnityEngine.SocialPlatforms;
 
@@ -36,7 +35,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Space, Escape, A, B, D, F, G, H, O, R, S, W, Y, UpArrow, DownArrow, LeftArrow, RightArrow, LeftBracket, RightBracket
+        None, Space, Escape, A, B, D, G, H, O, R, S, W, Y, UpArrow, DownArrow, LeftArrow, RightArrow, LeftBracket, RightBracket
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
