@@ -78,9 +78,11 @@ static class Show
         DMPlayer player = DMPlayer.Instance;
         if (player && player.gameObject.activeInHierarchy)
         {
-            BoneAnimation bones = player.GetComponentInChildren<BoneAnimation>();
+            string clip = "";
+            foreach (Transform child in player.transform)
+                if (child.name.StartsWith("Player_")) clip = child.GetComponent<BoneAnimation>().PlayingClip;
             Console.WriteLine(string.Format("hero: lane {0:0.00} HP {1:0}/{2:0} {3}{4}", player.Location, player.HP, player.MaxHP,
-                bones ? bones.PlayingClip : "", DMStage.Instance.IsStar ? " star" : ""));
+                clip, DMStage.Instance.IsStar ? " star" : ""));
         }
         DMStage stage = DMStage.Instance;
         if (stage && stage.IsPlaying)

@@ -1,14 +1,19 @@
 using UnityEngine;
 
 /// <summary>
-/// Posts a notification when a monster enters this trigger and can currently be hit; nothing is
-/// sent for other colliders.
+/// Posts a notification when a monster enters this trigger and can currently be hit; an item that
+/// enters is picked up.
 /// </summary>
 public class DMTriggerCollider : MonoBehaviour {
 	public const string DMTriggerColliderDidFireNotification =
 		"DMTriggerColliderDidFireNotification";
 
 	void OnTriggerEnter2D(Collider2D collider) {
+		DMItem item = collider.GetComponent<DMItem>();
+		if (item) {
+			item.HandleCollision();
+		}
+
 		DMMonster monster = collider.GetComponent<DMMonster>();
 
 		if (monster) {

@@ -85,7 +85,7 @@ namespace Soomla.Store
         {
             VirtualCurrencyPack pack = SoomlaStore.Assets == null ? null : Array.Find(SoomlaStore.Assets.GetCurrencyPacks(), p => p.ItemId == itemId);
             if (pack == null) throw new ArgumentException("No store item " + itemId);
-            Debug.Log("Store: purchase of " + itemId + " (" + ((PurchaseWithMarket)pack.PurchaseType).Price + ") was not paid");
+            Debug.Log("Store: purchase of " + itemId + " ($" + ((PurchaseWithMarket)pack.PurchaseType).Price.ToString("0.00") + ") was not paid");
         }
     }
 }
