@@ -16,6 +16,12 @@ static class Show
         return string.Format("screen ({0:0}, {1:0})", point.x, point.y);
     }
 
+    static string clip(Component thing)
+    {
+        BoneAnimation bones = thing.GetComponentInChildren<BoneAnimation>();
+        return bones ? bones.PlayingClip ?? "-" : "-";
+    }
+
     static void line(string label, List<string> values)
     {
         if (values.Count > 0) Console.WriteLine(label + ": " + string.Join(", ", values));
@@ -89,10 +95,10 @@ static class Show
             Console.WriteLine(string.Format("distance {0:0.0} of {1:0.0} | speed {2:0.0} | kills left {3} | fever {4:0.0}/{5:0}",
                 DMAccelerator.Distance, stage.ClearDistance, DMAccelerator.Speed, stage.KillCount, stage.FeverPoint, stage.FeverPointNext));
         foreach (DMMonster monster in Object.FindObjectsOfType<DMMonster>())
-            Console.WriteLine(string.Format("{0} {1}: lane {2:0.00} x {3:0.00} HP {4:0}/{5:0} {6}", monster is DMBoss ? "boss" : monster.IsPig ? "pig" : "monster",
-                monster.Identifier, monster.Location, monster.transform.position.x, monster.HP, monster.MaxHP, screen(monster.transform)));
+            Console.WriteLine(string.Format("{0} {1}: lane {2:0.00} x {3:0.00} HP {4:0}/{5:0} {6} {7}", monster is DMBoss ? "boss" : monster.IsPig ? "pig" : "monster",
+                monster.Identifier, monster.Location, monster.transform.position.x, monster.HP, monster.MaxHP, clip(monster), screen(monster.transform)));
         foreach (DMItem item in Object.FindObjectsOfType<DMItem>())
-            Console.WriteLine(string.Format("item {0}: lane {1:0.00} x {2:0.00} {3}", item.Behaviour, item.Location, item.transform.position.x, screen(item.transform)));
+            Console.WriteLine(string.Format("item {0}: lane {1:0.00} x {2:0.00} {3} {4}", item.Behaviour, item.Location, item.transform.position.x, clip(item), screen(item.transform)));
         foreach (DMFairy fairy in Object.FindObjectsOfType<DMFairy>())
             Console.WriteLine(string.Format("fairy: x {0:0.00} y {1:0.00} taps left {2} {3}", fairy.transform.position.x, fairy.transform.position.y, fairy.NumberOfHits, screen(fairy.transform)));
 
