@@ -10,6 +10,11 @@ static class Show
 {
     static string clean(string name) { return name.Replace("(Clone)", ""); }
 
+    /// <summary>
+    /// A lane to two decimals, without a minus sign on zero.
+    /// </summary>
+    static float lane(float location) { return (float)Math.Round(location, 2) + 0f; }
+
     static string screen(Transform transform)
     {
         Vector3 point = Camera.main.WorldToScreenPoint(transform.position);
@@ -87,7 +92,7 @@ static class Show
             string clip = "";
             foreach (Transform child in player.transform)
                 if (child.name.StartsWith("Player_")) clip = child.GetComponent<BoneAnimation>().PlayingClip;
-            Console.WriteLine(string.Format("hero: lane {0:0.00} HP {1:0}/{2:0} {3}{4}", player.Location, player.HP, player.MaxHP,
+            Console.WriteLine(string.Format("hero: lane {0:0.00} HP {1:0}/{2:0} {3}{4}", lane(player.Location), player.HP, player.MaxHP,
                 clip, DMStage.Instance.IsStar ? " star" : ""));
         }
         DMStage stage = DMStage.Instance;
@@ -96,9 +101,9 @@ static class Show
                 DMAccelerator.Distance, stage.ClearDistance, DMAccelerator.Speed, stage.KillCount, stage.FeverPoint, stage.FeverPointNext));
         foreach (DMMonster monster in Object.FindObjectsOfType<DMMonster>())
             Console.WriteLine(string.Format("{0} {1}: lane {2:0.00} x {3:0.00} HP {4:0}/{5:0} {6} {7}", monster is DMBoss ? "boss" : monster.IsPig ? "pig" : "monster",
-                monster.Identifier, monster.Location, monster.transform.position.x, monster.HP, monster.MaxHP, clip(monster), screen(monster.transform)));
+                monster.Identifier, lane(monster.Location), monster.transform.position.x, monster.HP, monster.MaxHP, clip(monster), screen(monster.transform)));
         foreach (DMItem item in Object.FindObjectsOfType<DMItem>())
-            Console.WriteLine(string.Format("item {0}: lane {1:0.00} x {2:0.00} {3} {4}", item.Behaviour, item.Location, item.transform.position.x, clip(item), screen(item.transform)));
+            Console.WriteLine(string.Format("item {0}: lane {1:0.00} x {2:0.00} {3} {4}", item.Behaviour, lane(item.Location), item.transform.position.x, clip(item), screen(item.transform)));
         foreach (DMFairy fairy in Object.FindObjectsOfType<DMFairy>())
             Console.WriteLine(string.Format("fairy: x {0:0.00} y {1:0.00} taps left {2} {3}", fairy.transform.position.x, fairy.transform.position.y, fairy.NumberOfHits, screen(fairy.transform)));
 

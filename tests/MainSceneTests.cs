@@ -112,6 +112,7 @@ public class MainSceneTests
         {
             game.Do("click start");
             Assert.Contains("speed 12.0", game.WaitFor("speed 12", 10));
+            game.WaitFor("state: clear", 60, 2f);
         }
         using (PlaySession game = new PlaySession(saveFolder: strongSave(9)))
         {
@@ -120,6 +121,7 @@ public class MainSceneTests
             string screen = game.Do("key UpArrow", "wait 1", "key DownArrow", "wait 5", "show");
             Assert.Contains("hero: lane 0.00", screen);
             Assert.DoesNotMatch(@"monster \d+: lane -?1", screen);
+            game.WaitFor("state: clear", 60, 2f);
         }
         using (PlaySession game = new PlaySession(saveFolder: strongSave(3)))
         {
