@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 3.6f;
 
         /// <summary>

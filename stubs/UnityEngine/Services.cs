@@ -72,8 +72,6 @@ namespace UnityEngine
 
         public static void QueueTouches(params Touch[] touches) { queue.Enqueue(new FrameInput { touches = touches }); }
 
-        public static bool HasQueued { get { return queue.Count > 0; } }
-
         internal static void nextFrame()
         {
             Vector3 position = current.mousePosition;
@@ -136,7 +134,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
     }
 
@@ -171,8 +168,6 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
-        public static string Folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
-
         public static T Load<T>(string path) where T : Object { return load(path, typeof(T)) as T; }
 
         public static Object Load(string path) { return load(path, typeof(Object)); }
@@ -206,7 +201,7 @@ namespace UnityEngine
 
         static string find(string path)
         {
-            string full = Path.Combine(Folder, path);
+            string full = Path.Combine(AppContext.BaseDirectory, "Resources", path);
             string folder = Path.GetDirectoryName(full);
             if (!Directory.Exists(folder)) return null;
             foreach (string file in Directory.GetFiles(folder))
