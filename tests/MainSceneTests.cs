@@ -13,6 +13,17 @@ public class MainSceneTests
         return PlaySession.SaveWith("stage=" + stage, "max_stage=" + stage, strong[0], strong[1], strong[2]);
     }
 
+    /// <summary>
+    /// A stage played until the fever button lights up.
+    /// </summary>
+    static PlaySession feverReady()
+    {
+        PlaySession game = new PlaySession(saveFolder: PlaySession.SaveWith("stage=4", "max_stage=4", "ATT=30"));
+        game.Do("click start");
+        game.WaitFor("(?m)^buttons: .*fever$", 40);
+        return game;
+    }
+
     [Fact]
     public void LaunchShowsTheMainScreen()
     {
@@ -76,10 +87,8 @@ public class MainSceneTests
     [Fact]
     public void FeverKillsTheMonstersHealsAndSendsTheFairy()
     {
-        using (PlaySession game = new PlaySession(saveFolder: PlaySession.SaveWith("stage=4", "max_stage=4", "ATT=30")))
+        using (PlaySession game = feverReady())
         {
-            game.Do("click start");
-            game.WaitFor("(?m)^buttons: .*fever$", 40);
             string fever = game.Do("click fever", "wait 0.5", "show");
             Assert.Contains("ACH_FEVER", fever);
             Assert.Matches("numbers: .*Green", fever);
@@ -92,10 +101,8 @@ public class MainSceneTests
     [Fact]
     public void FairyPaysGoldForTenTaps()
     {
-        using (PlaySession game = new PlaySession(saveFolder: PlaySession.SaveWith("stage=4", "max_stage=4", "ATT=30")))
+        using (PlaySession game = feverReady())
         {
-            game.Do("click start");
-            game.WaitFor("(?m)^buttons: .*fever$", 40);
             game.Do("click fever");
             string screen = game.WaitFor(@"fairy: .* screen \((\d{3}|1[01]\d\d),", 3, 0.1f);
             string tap = string.Format("tap {0} {1}", PlaySession.Number(screen, @"fairy: .* screen \((\d+),"), PlaySession.Number(screen, @"fairy: .* screen \(\d+, (\d+)\)"));
