@@ -10,14 +10,23 @@ static class Prefabs
 
     public static void RegisterAll()
     {
-        foreach (string effect in new[] { "Hit", "Fever", "Critical" })
+        foreach (string effect in new[] { "Hit", "Critical" })
             Engine.Prefab("Effects/" + effect, go => Build.Bones(go, 0, "Action"));
+        Engine.Prefab("Effects/Fever", go => {
+            Build.Bones(go, 0, "Action");
+            go.AddComponent<OneShot>();
+        });
         Engine.Prefab("Effects/Cursor", go => Build.Bones(go, 1, "Action"));
         Engine.Prefab("Effects/Popping Gold", go => go.AddComponent<DMPoppingGold>());
         foreach (string color in new[] { "Green", "Red", "White", "Yellow" })
             Engine.Prefab("Numbers/Number" + color, number);
-        foreach (string title in new[] { "Start", "Boss", "NiceJob", "Main", "Hand", "Clear", "GameOver", "SwipeToMove" })
+        foreach (string title in new[] { "Main", "Hand", "Clear", "GameOver", "SwipeToMove" })
             Engine.Prefab("Titles/" + title, go => go.tag = "Title");
+        foreach (string title in new[] { "Start", "Boss", "NiceJob" })
+            Engine.Prefab("Titles/" + title, go => {
+                go.tag = "Title";
+                go.AddComponent<OneShot>();
+            });
 
         DMCSVTable items = DMTableManager.Instance.ItemTable;
         foreach (int id in items.GetGrid().Keys)
@@ -47,6 +56,7 @@ static class Prefabs
     {
         Build.Bones(go, 0, "Action", "Place_0", "Place_1", "Place_2", "Place_3", "Place_4");
         go.AddComponent<DMNumber>();
+        go.AddComponent<OneShot>();
     }
 
     /// <summary>

@@ -92,7 +92,7 @@ static class Program
                 break;
             case "tap":
                 string[] xy = rest.Split(' ');
-                Input.QueueMouseButton(0, new Vector3(number(xy[0]), number(xy[1]), 0f));
+                Input.QueueMouseButton(xy.Length > 2 ? int.Parse(xy[2]) : 0, new Vector3(number(xy[0]), number(xy[1]), 0f));
                 frames(Time.FrameStep);
                 break;
             case "swipe":

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -58,14 +60,28 @@ public class MainSceneTests
     [Fact]
     public void PlayingAStageSpawnsFightsAndPaysGold()
     {
-        using (PlaySession game = new PlaySession(saveFolder: PlaySession.SaveWith()))
+        // Stage 3 at level 1: the hero takes more hits than the pool holds numbers of a colour.
+        using (PlaySession game = new PlaySession(saveFolder: PlaySession.SaveWith("stage=3", "max_stage=3")))
         {
             game.Do("click start");
             Assert.Contains("state: play", game.WaitFor("monster \\d+: lane", 15));
             string screen = game.WaitFor("numbers: .*White", 20);
-            Assert.True(PlaySession.Number(screen, @"hero: lane \S+ HP (\d+)/") < 100);
+            Assert.True(PlaySession.Number(screen, @"hero: lane \S+ HP (\d+)/") < PlaySession.Number(screen, @"hero: lane \S+ HP \d+/(\d+)"));
             Assert.Matches("ending condition: \\d+%", screen);
-            Assert.True(PlaySession.Gold(game.WaitFor("gold [1-9]", 10)) > 0);
+            // Each hit on the hero shows a new number, also after the first ten.
+            int hits = 0;
+            for (List<string> shown = new List<string>(); !Regex.IsMatch(screen, "state: (clear|gameover)"); screen = game.Do("wait 0.25", "show"))
+            {
+                List<string> reds = new List<string>();
+                foreach (Match red in Regex.Matches(screen, @"Red \d+"))
+                {
+                    reds.Add(red.Value);
+                    if (!shown.Remove(red.Value)) hits++;
+                }
+                shown = reds;
+            }
+            Assert.True(hits > 10, hits + " hits");
+            Assert.True(PlaySession.Gold(screen) > 0);
         }
     }
 

@@ -66,6 +66,8 @@ public class SandboxTests
             Assert.Contains("Player_12: - RGBA(1, 1, 1, 1) at (-5.40, -0.80, -1.20)", game.Opening);
             Assert.Contains("Player_28: Run", game.Do("tap 10 10", "show"));
             Assert.Contains("Player_28: Attack", game.Do("tap 10 10", "show"));
+            // The right click replays the clip once it has ended.
+            Assert.Contains("Player_28: Attack", game.Do("wait 1", "tap 10 10 1", "show"));
         }
     }
 
