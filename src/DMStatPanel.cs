@@ -43,9 +43,9 @@ public class DMStatPanel : MonoBehaviour {
 
 		float hp = player.MaxHP - hpRatio;
 		float atk = player.Attack - atkRatio;
-		// CriticalRatio 50 gives 1 + 50/100*200/100 = 2, which scales both attack and its stage
+		// CriticalRatio 0.5 gives 1 + 0.5*200/100 = 2, which scales both attack and its stage
 		// bonus.
-		float cri = 1f + ((float)player.CriticalRatio / 100f * 200f / 100f);
+		float cri = 1f + ((float)player.CriticalRatio * 200f / 100f);
 		float def = player.Defense;
 		atk *= cri;
 		atkRatio *= cri;			

@@ -37,6 +37,8 @@ public class MainSceneTests
             Assert.Contains("stage: 5", screen);
             Assert.Contains("gold: 0", screen);
             Assert.Contains("hp: 100+16", screen);
+            // Attack 10 and its stage bonus 8, scaled by 1 + 2 x the 5% critical chance.
+            Assert.Contains("attack: 11+9", screen);
             Assert.Matches("free gift time: 00:59:", screen);
             Assert.Contains("background: desert-background, desert-middle", screen);
             Assert.Contains("[2x speed]", screen);
