@@ -47,6 +47,11 @@ public class DMAfterGamePanel : MonoBehaviour {
         NotificationCenter.defaultCenter.RegisterObserver("DMStageDidGameOverNotification", prepare);
     }
 
+    void OnDestroy () {
+        NotificationCenter.defaultCenter.RemoveObserver("DMStageDidClearNotification", prepare);
+        NotificationCenter.defaultCenter.RemoveObserver("DMStageDidGameOverNotification", prepare);
+    }
+
     void OnEnable () {
         // Ad-finished events are only taken while the panel is enabled.
         NotificationCenter.defaultCenter.RegisterObserver("DMAdDidShowNotification", rewarded);

@@ -110,7 +110,7 @@ public class DMCSVTable
 		float result = 0;
 		try {
 			// Unparsable or empty values read as 0.
-			result = (float)Convert.ToDouble(ValueForKey(index, key));
+			result = (float)Convert.ToDouble(ValueForKey(index, key), System.Globalization.CultureInfo.InvariantCulture);
 		} catch {}
 		return result;
 	}

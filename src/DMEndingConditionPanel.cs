@@ -13,7 +13,7 @@ public class DMEndingConditionPanel : MonoBehaviour {
                 int killCount = Mathf.Max(stage.KillCount, 0);
                 // A kill count of 1 or less uses the singular label.
                 string str = killCount > 1 ? "Label.KillsLeft" : "Label.KillLeft";
-                text = string.Format(SmartLocalization.LanguageManager.Instance.GetTextValue(str), stage.KillCount);
+                text = string.Format(SmartLocalization.LanguageManager.Instance.GetTextValue(str), killCount);
                 endingConditionLabel.resizeTextMaxSize = 32;
             }
             else {

@@ -113,11 +113,13 @@ public class DMGameServices : MonoBehaviour
     /// <summary>
     /// Logs the user into the platform.
     /// </summary>
-    public void LogIn()
+    public void LogIn(bool willShowLeaderboard = false)
     {
         Social.localUser.Authenticate((bool success) => {
             if (success)
                 ReportHighestStage();
+            if (success && willShowLeaderboard)
+                Social.ShowLeaderboardUI();
         });
     }
 
@@ -145,12 +147,12 @@ public class DMGameServices : MonoBehaviour
     /// </summary>
     public void ShowHighestStage()
     {
-        // The leaderboard UI is opened before the login check. When logged out, LogIn starts here,
-        // and a successful sign-in reports the stage.
-        Social.ShowLeaderboardUI();
-
-        if (!IsLoggedIn)
-            LogIn();
+        // When logged out, LogIn starts here, and a successful sign-in reports the stage and then
+        // opens the leaderboard UI.
+        if (IsLoggedIn)
+            Social.ShowLeaderboardUI();
+        else
+            LogIn(true);
     }
 
     #region Achievement Handling

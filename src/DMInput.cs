@@ -115,9 +115,9 @@ public class DMInput : MonoBehaviour {
 				if(fairyComponent) {
 					fairyComponent.Tap();
 				}
+				// Only the first fairy within reach of the tap receives it.
+				break;
 			}
-			// Only the first object tagged Fairy is checked, whether or not it was tapped.
-			break;
 		}
 	
 		if(!DMStage.Instance.CanTouchToGetGold)

@@ -118,8 +118,9 @@ public class DMMonster : DMLiving {
             running.Speed = 2.0f;
             running.AffectingAfterHit = true;
         }
-        // Cached list is what UpdateAnimation and hit handling iterate.
-        AIs = GetComponents<DMAI>();
+        // Cached list is what UpdateAnimation and hit handling iterate; it leaves out the old AIs
+        // still waiting for their deferred Destroy.
+        AIs = System.Array.FindAll(GetComponents<DMAI>(), ai => System.Array.IndexOf(components, ai) < 0);
     }
 
     public void HandleAffectingAI() {

@@ -43,7 +43,7 @@ public class DMPlaygroundController : MonoBehaviour {
 
 				foreach (GameObject monster in monsters) {
 					var m = monster.AddComponent<DMMonster>();
-					m.Identifier = monsterID;
+					m.Identifier = id;
 					m.Reset();
 					m.AddScroller();
 					m.gameObject.SetActive(false);

@@ -160,6 +160,7 @@ public class DMSoundManager : SoundManager {
 				source.Stop();
 				source.clip = clip;
 				source.volume = MusicVolume;
+				source.enabled = true;
 				source.Play();
 			}
 		}
@@ -174,7 +175,8 @@ public class DMSoundManager : SoundManager {
 	public static void StopBackgroundMusic()
 	{
 		AudioSource source = sharedAudioSource;
-		// Disabling stops playback; Resume re-enables it without reassigning the clip.
+		// Disabling stops playback; Resume re-enables it without reassigning the clip, and
+		// PlayMusic re-enables it for a new clip.
 		source.enabled = false;
 	}
 
@@ -182,5 +184,6 @@ public class DMSoundManager : SoundManager {
 	{
 		AudioSource source = sharedAudioSource;
 		source.enabled = true;
+		source.UnPause();
 	}
 }

@@ -36,6 +36,7 @@ public class DMTimer : MonoBehaviour
 		if (_instance)
 		{
 			_instance.Reset();
+			needsReset = false;
 		}
 	}
 	

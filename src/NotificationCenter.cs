@@ -133,27 +133,26 @@ public class NotificationCenter {
 		if (cbs == null) return;
 
 		int count = 0;
-		// total is read before the loop, so observers added during a callback are not called in
-		// this post.
-		int total = cbs.Count;
+		// The post walks a copy, so observers added during a callback are not called in this post,
+		// and ones removed during it (RemoveObserver clears their callback) are skipped.
+		List<RegisteredNotification> posting = new List<RegisteredNotification>(cbs);
+		int total = posting.Count;
 		while (count < total) {
-			RegisteredNotification reg = cbs[count];
+			RegisteredNotification reg = posting[count];
 			// Each observer gets its own Notification, but all share the same data Hashtable.
 			Notification notif = new Notification(sender, notificationName.ToLower(), data);
 			RegisteredNotification.notificationDelegate cb = reg.callback;
+			count++;
+			if (cb == null) continue;
 
-			bool removed = false;
 			if (reg.once) {
 				// A once-observer is removed before its callback runs, so a repost from inside it
-				// will not call it again; count stays because the next entry moves into this
-				// index.
-				cbs.RemoveAt(count);
-				total--; // careful to subtract total for loop above
-				removed = true;
+				// will not call it again.
+				cbs.Remove(reg);
+				reg.callback = null;
 			}
 			
 			cb(notif);
-			if (!removed) count++;
 		}
 	}
 }

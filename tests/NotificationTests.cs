@@ -32,4 +32,20 @@ public class NotificationTests
         Assert.Equal(0, count);
         Assert.False(center.RemoveObserver("Gold", callback));
     }
+
+    [Fact]
+    public void ObserverRemovedDuringAPostLetsTheOthersRun()
+    {
+        NotificationCenter center = new NotificationCenter();
+        List<string> calls = new List<string>();
+        RegisteredNotification.notificationDelegate first = null;
+        first = n => { calls.Add("first"); center.RemoveObserver("Stage", first); };
+        center.RegisterObserver("Stage", first);
+        center.RegisterObserver("Stage", n => calls.Add("second"));
+
+        center.PostNotification(this, "Stage");
+        center.PostNotification(this, "Stage");
+
+        Assert.Equal(new[] { "first", "second", "second" }, calls);
+    }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Xunit;
 
 public class TableTests
@@ -54,5 +55,21 @@ public class TableTests
         Assert.Equal(24f, table.MedianValueForKey(0.6f, "rate"), 3);
         Assert.Equal(0f, table.MedianValueForKey(0f, "rate"));
         Assert.Equal(40f, table.MedianValueForKey(1.5f, "rate"));
+    }
+
+    [Fact]
+    public void DecimalsReadTheSameWhateverTheDeviceCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            DMCSVTable table = DMCSVTable.TableFromText("id,hp*\n1,0.8\n");
+            Assert.Equal(0.8f, table.FloatValueForKey(1, "hp*"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }

@@ -161,6 +161,8 @@ namespace UnityEngine
         public void Stop() { playing = false; }
 
         public void Pause() { playing = false; }
+
+        public void UnPause() { playing = true; }
     }
 
     public class Canvas : Behaviour { }
