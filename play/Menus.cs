@@ -90,7 +90,7 @@ static class Menus
         Build.Label("free gift", panel.FreeGiftPanel, "Label.FreeGift");
         panel.GetGiftButton = Build.Button("button-get-gift", panel.FreeGiftPanel, panel, "PressedGetGiftButton", null, "Label.GetGift");
         panel.GiftAmountText = Build.Label("gift amount", panel.FreeGiftPanel);
-        panel.FreeGiftAvilableText = Build.Label("free gift available", panel.FreeGiftPanel, "Label.FreeGiftAvailable");
-        panel.FreeGiftNotAvilableText = Build.Label("free gift later", panel.FreeGiftPanel);
+        panel.FreeGiftAvailableText = Build.Label("free gift available", panel.FreeGiftPanel, "Label.FreeGiftAvailable");
+        panel.FreeGiftNotAvailableText = Build.Label("free gift later", panel.FreeGiftPanel);
     }
 }

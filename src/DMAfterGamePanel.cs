@@ -21,8 +21,8 @@ public class DMAfterGamePanel : MonoBehaviour {
     public Button GetGiftButton;
     public Text GiftAmountText;
 
-    public Text FreeGiftAvilableText;
-    public Text FreeGiftNotAvilableText;
+    public Text FreeGiftAvailableText;
+    public Text FreeGiftNotAvailableText;
 
     public Text HeroName;
     public Text HeroDescription;
@@ -78,7 +78,7 @@ public class DMAfterGamePanel : MonoBehaviour {
         }
         else {
             var format = SmartLocalization.LanguageManager.Instance.GetTextValue("Label.FreeGiftInTime");
-            FreeGiftNotAvilableText.text = string.Format(format, DMTimer.Instance.TimeLeftStringForFreeGift);
+            FreeGiftNotAvailableText.text = string.Format(format, DMTimer.Instance.TimeLeftStringForFreeGift);
         }
 
         // The panel is rebuilt when free-gift availability flips, and also on the first frame,
@@ -220,8 +220,8 @@ public class DMAfterGamePanel : MonoBehaviour {
         FreeGiftPanel.gameObject.SetActive(true);
         var timer = DMTimer.Instance;
         GetGiftButton.gameObject.SetActive(timer.CanGetFreeGift);
-        FreeGiftAvilableText.gameObject.SetActive(timer.CanGetFreeGift);
-        FreeGiftNotAvilableText.gameObject.SetActive(!timer.CanGetFreeGift);
+        FreeGiftAvailableText.gameObject.SetActive(timer.CanGetFreeGift);
+        FreeGiftNotAvailableText.gameObject.SetActive(!timer.CanGetFreeGift);
 
         // After the gift is taken, the button stays visible but becomes non-interactive and half
         // transparent.

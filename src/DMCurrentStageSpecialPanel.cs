@@ -5,7 +5,7 @@ public class DMCurrentStageSpecialPanel : MonoBehaviour {
     public Image[] All;
 
     void Update () {
-        var current = DMStage.CurrentStageSpceial;
+        var current = DMStage.CurrentStageSpecial;
         foreach (Image image in All) {
             GameObject node = image.gameObject;
             // Only the image whose object name equals the current special stays active.

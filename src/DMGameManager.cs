@@ -13,7 +13,7 @@ public class DMGameManager
     public const string ComboKey = "combo";
     public const string HeroKey = "hero";
     public const string HeroPurchasedKey = "hero_purchased";
-    public const string PlayedTutorialkey = "played_tutorial";
+    public const string PlayedTutorialKey = "played_tutorial";
     public const string HPKey = "HP";
     public const string ATTKey = "ATT";
     public const string DEFKey = "DEF";
@@ -256,7 +256,7 @@ public class DMGameManager
         // 1.
         _hero = DMSave.LoadInt(HeroKey, DefaultHeroID);
         _purchasedHeroes = DMSave.LoadIntSet(HeroPurchasedKey, DefaultHeroID);
-        _playedTutorial = DMSave.LoadBool(PlayedTutorialkey);
+        _playedTutorial = DMSave.LoadBool(PlayedTutorialKey);
         // Stat levels start at 1, matching the first row looked up in CharacterLevelTable.
         _hp = DMSave.LoadInt(HPKey, 1);
         _att = DMSave.LoadInt(ATTKey, 1);
@@ -282,7 +282,7 @@ public class DMGameManager
         DMSave.SaveFloat(DMGameManager.ComboKey, this.Combo);
         DMSave.SaveInt(DMGameManager.HeroKey, this.Hero);
         DMSave.SaveIntSet(DMGameManager.HeroPurchasedKey, this.PurchasedHeroes);
-        DMSave.SaveBool(DMGameManager.PlayedTutorialkey, this.PlayedTutorial);
+        DMSave.SaveBool(DMGameManager.PlayedTutorialKey, this.PlayedTutorial);
 
         DMSave.SaveInt(DMGameManager.HPKey, this.HP);
         DMSave.SaveInt(DMGameManager.ATTKey, this.ATT);

@@ -120,10 +120,10 @@ public class DMGenerator : MonoBehaviour {
 		
 		// Clearing the loader before loading leaves monsters null if the stage list yields
 		// nothing.
-		monsters = loadMonstersWithPrefx("monster");
-		traps = loadMonstersWithPrefx("trap", 2);
+		monsters = loadMonstersWithPrefix("monster");
+		traps = loadMonstersWithPrefix("trap", 2);
 		
-		loadMonstersWithPrefx("fire", 1);
+		loadMonstersWithPrefix("fire", 1);
 		
 		if(DMStage.Instance.IsBoss) {
 			DMResourceManager.Instance.PreloadBabyDragons();
@@ -137,7 +137,7 @@ public class DMGenerator : MonoBehaviour {
 	/// Preloads ten instances of each listed prefab plus the one monster it summons, returning only
 	/// the listed prefab paths in table order.
 	/// </summary>
-	private string[] loadMonstersWithPrefx(string prefix, int count = 5) {
+	private string[] loadMonstersWithPrefix(string prefix, int count = 5) {
 		int[] loads = stageTable.IntList(currentStage, prefix, count);
 		List<string> names = new List<string>();
 		for(int i=0; i<loads.Length; i++) {
@@ -312,7 +312,7 @@ public class DMGenerator : MonoBehaviour {
 				monster.Reset();
 				monster.Location = location;
 				monster.UpdateInitialPosition();
-				monster.RemoveNumer();
+				monster.RemoveNumber();
 				monster.AddHPBar();
 				monster.IsMinion = isMinion;
 			}

@@ -13,7 +13,7 @@ public class DMInput : MonoBehaviour {
 	/// Swipe threshold is a fraction of screen height; 0.03 on a 1000-pixel screen needs a 30-pixel
 	/// vertical drag.
 	/// </summary>
-	public float MovementThreshhold = 0.03f;
+	public float MovementThreshold = 0.03f;
 
 	private Dictionary<int, Vector2> touches = new Dictionary<int, Vector2>();
 	
@@ -71,10 +71,10 @@ public class DMInput : MonoBehaviour {
 						int direction = 0;
 						// Upward drags move lane -1 and downward drags lane 1, matching the up and
 						// down keys.
-						if(deltaY > MovementThreshhold) {
+						if(deltaY > MovementThreshold) {
 							direction = -1;
 						}
-						if(deltaY < -1f * MovementThreshhold) {
+						if(deltaY < -1f * MovementThreshold) {
 							direction = 1;
 						}
 						if(direction != 0) {

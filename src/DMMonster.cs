@@ -242,7 +242,7 @@ public class DMMonster : DMLiving {
         gameObject.SetActive(false);
     }
 
-    public void RemoveNumer() {
+    public void RemoveNumber() {
         var number = GetComponentInChildren<DMNumber>();
         if (number) {
             // Reparenting keeps the number from being hidden with this monster; it is then

@@ -125,7 +125,7 @@ public class DMStage : MonoBehaviour
 		get { return DMPlayer.Instance.IsAlive && (IsPlaying || IsTutorial); }
 	}
 	
-	public static string CurrentStageSpceial
+	public static string CurrentStageSpecial
 	{
 		get
 		{
@@ -139,7 +139,7 @@ public class DMStage : MonoBehaviour
 		get
 		{
 			float multiplier = 1f;
-			if (CurrentStageSpceial.Equals(Special2XSpeedKey))
+			if (CurrentStageSpecial.Equals(Special2XSpeedKey))
 			{
 				multiplier *= Special2XSpeedValue;
 			}
@@ -150,22 +150,22 @@ public class DMStage : MonoBehaviour
 	
 	public bool IsNoPotion
 	{
-		get { return CurrentStageSpceial.Equals(SpecialNoPotionKey); }
+		get { return CurrentStageSpecial.Equals(SpecialNoPotionKey); }
 	}
 	
 	public bool IsNoControl
 	{
-		get { return CurrentStageSpceial.Equals(SpecialNoControlKey); }
+		get { return CurrentStageSpecial.Equals(SpecialNoControlKey); }
 	}
 	
 	public bool Is100Kill
 	{
-		get { return CurrentStageSpceial.Equals(Special100KillKey); }
+		get { return CurrentStageSpecial.Equals(Special100KillKey); }
 	}
 	
 	public bool IsBoss
 	{
-		get { return CurrentStageSpceial.Equals(SpecialBossKey); }
+		get { return CurrentStageSpecial.Equals(SpecialBossKey); }
 	}
 	
 	public bool IsFirstClear
@@ -497,8 +497,8 @@ public class DMStage : MonoBehaviour
 	{
 		resetBoss();
 		DMAccelerator.Instance.Reset();
-		float distace = DMTableManager.Instance.StageTable.FloatValueForKey(DMGameManager.Instance.Stage,"distance");
-		ClearDistance = distace * CurrentSpeedMultiplier;
+		float distance = DMTableManager.Instance.StageTable.FloatValueForKey(DMGameManager.Instance.Stage,"distance");
+		ClearDistance = distance * CurrentSpeedMultiplier;
 		StartCoroutine("routineBeginGame");
 	}
 	

@@ -6,7 +6,7 @@ using SmoothMoves;
 /// Sandbox for monster animations: Space loads the grid, mouse plays clips, keys set colors.
 /// </summary>
 public class DMTestMonsterController : MonoBehaviour {
-	public const int NumberOfMonstersImplementd = 29;
+	public const int NumberOfMonstersImplemented = 29;
 	public const int NumberOfMonstersInRow = 6;
 
 	int currentIndex = 0;
@@ -31,7 +31,7 @@ public class DMTestMonsterController : MonoBehaviour {
 			Destroy(monster.gameObject);
 		}
 
-		for (int i = 1; i <= NumberOfMonstersImplementd; i++) {
+		for (int i = 1; i <= NumberOfMonstersImplemented; i++) {
 			var prefabName = "Monsters/Mon_" + i.ToString("000") + "_0";
 			var monster = Resources.Load<GameObject>(prefabName);
 			if (monster) {

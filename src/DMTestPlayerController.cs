@@ -3,7 +3,7 @@ using SmoothMoves;
  
 public class DMTestPlayerController : MonoBehaviour
 {
-	public const int NumberOfCharactersImplementd = 28;
+	public const int NumberOfCharactersImplemented = 28;
 	public const int NumberOfCharactersInRow = 10;
 		
 	private int currentIndex = 0;
@@ -13,7 +13,7 @@ public class DMTestPlayerController : MonoBehaviour
 		// Starts at 1 so the two-digit suffix matches resource names such as Player_01; missing
 		// prefabs are skipped.
 		Application.targetFrameRate = 60;
-		for (int i = 1; i <= NumberOfCharactersImplementd; i++)
+		for (int i = 1; i <= NumberOfCharactersImplemented; i++)
 		{
 			string path = "Players/Player_" + i.ToString("00");
 			var prefab = Resources.Load<GameObject>(path);

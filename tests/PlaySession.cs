@@ -36,7 +36,7 @@ public sealed class PlaySession : IDisposable
     {
         string folder = TestSetup.NewSaveFolder();
         DMSave.SaveBool(DMGameManager.HasDataKey, true);
-        DMSave.SaveBool(DMGameManager.PlayedTutorialkey, true);
+        DMSave.SaveBool(DMGameManager.PlayedTutorialKey, true);
         foreach (string value in values)
         {
             string[] pair = value.Split('=');
