@@ -25,12 +25,12 @@ public class DMStatCard : DMCard {
 
 			// An unknown stat keeps maxLevel 0, so it always counts as maxed.
 			switch (Stat) {
-			case "HP": maxLevel = 999; break;
-			case "ATT": maxLevel = 999; break;
-			case "DEF": maxLevel = 300; break;
-			case "CHC": maxLevel = 40; break;
-			case "GC": maxLevel = 60; break;
-			case "MOV": maxLevel = 10; break;
+			case "HP": maxLevel = DMPlayer.MaxHPLevel; break;
+			case "ATT": maxLevel = DMPlayer.MaxATTLevel; break;
+			case "DEF": maxLevel = DMPlayer.MaxDEFLevel; break;
+			case "CHC": maxLevel = DMPlayer.MaxCHCLevel; break;
+			case "GC": maxLevel = DMPlayer.MaxGCLevel; break;
+			case "MOV": maxLevel = DMPlayer.MaxMOVLevel; break;
 			}
 
 			return maxLevel <= Level;
