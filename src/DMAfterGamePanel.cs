@@ -184,9 +184,8 @@ public class DMAfterGamePanel : MonoBehaviour {
         }
         HeroDescription.text = description;
 
-        var sprite = heroTable.ValueForKey(heroID, "sprite");
-        var _sprite = Resources.Load<Sprite>(sprite);
-        HeroImage.sprite = _sprite;
+        var spritePath = heroTable.ValueForKey(heroID, "sprite");
+        HeroImage.sprite = Resources.Load<Sprite>(spritePath);
 
         bool purchased = DMGameManager.Instance.PurchasedHeroes.Contains(heroID);
 
@@ -196,21 +195,21 @@ public class DMAfterGamePanel : MonoBehaviour {
             BuyButton.gameObject.SetActive(false);
             // True when this hero is not the current one, so Select is only interactive for a
             // different hero.
-            var selected = !(DMGameManager.Instance.Hero == heroID);
+            var canSelect = !(DMGameManager.Instance.Hero == heroID);
 
             var tr = SelectButton.GetComponent<RectTransform>();
             if (tr != null) {
-                DMAnimation.EnableTo(tr, selected);
+                DMAnimation.EnableTo(tr, canSelect);
             }
         }
         else {
             SelectButton.gameObject.SetActive(false);
             BuyButton.gameObject.SetActive(true);
             HeroPrice.text = DMGameManager.GoldForHero(heroID, true).ToString("N0") + " " + SmartLocalization.LanguageManager.Instance.GetTextValue("Label.Gold");
-            var canBought = DMGameManager.Instance.Gold >= DMGameManager.GoldForHero(heroID, true);
+            var canBuy = DMGameManager.Instance.Gold >= DMGameManager.GoldForHero(heroID, true);
             var tr = BuyButton.GetComponent<RectTransform>();
             if (tr != null) {
-                DMAnimation.EnableTo(tr, canBought);
+                DMAnimation.EnableTo(tr, canBuy);
             }
 
         }

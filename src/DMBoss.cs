@@ -19,8 +19,8 @@ public class DMBoss : DMMonster {
     protected new void OnEnable() {
         // Identifier is treated as 1-based and wraps over the skin list, so with 3 skins
         // Identifier 4 picks index 0.
-        var identifier = (Identifier - 1) % BoneAnimations.Count;
-        boneAnimation = BoneAnimations[identifier];
+        var skinIndex = (Identifier - 1) % BoneAnimations.Count;
+        boneAnimation = BoneAnimations[skinIndex];
         foreach (var otherBoneAnimation in BoneAnimations) {
             var isCurrent = boneAnimation.Equals(otherBoneAnimation);
             otherBoneAnimation.gameObject.SetActive(isCurrent);

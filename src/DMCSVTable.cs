@@ -46,7 +46,7 @@ public class DMCSVTable
 	
 	public void LoadText(string text, bool hasHeader, bool hasIndex)
 	{
-		var grid_ = new Dictionary<int, string[]>();
+		var newGrid = new Dictionary<int, string[]>();
 		var lines = new List<string>(ParseFile(text));
 		// A text with one line or less gives an empty grid and leaves keys unset, so key lookups
 		// then throw.
@@ -57,7 +57,7 @@ public class DMCSVTable
 				keys = new List<string>(ParseLine(lines[0]));
 				lines.RemoveAt(0);
 			}
-			int temporaryIndex = 0;
+			int rowIndex = 0;
 			foreach (var line in lines) {
 				var values = ParseLine(line);
 				// Blank lines, such as the one after a trailing newline, are skipped without
@@ -69,14 +69,14 @@ public class DMCSVTable
 					// An empty index cell continues from the previous row plus one; a repeated
 					// index overwrites the earlier row.
 					if (!string.IsNullOrEmpty(values[0])) {
-						temporaryIndex = Convert.ToInt32(values[0]);
+						rowIndex = Convert.ToInt32(values[0]);
 					}
 				}				
-				grid_[temporaryIndex] = values;
-				temporaryIndex++;				
+				newGrid[rowIndex] = values;
+				rowIndex++;				
 			}
 		}
-		grid = grid_;
+		grid = newGrid;
 	}
 	
 	public Dictionary<int, string[]> GetGrid()
@@ -141,20 +141,18 @@ public class DMCSVTable
 	{
 		var resultList = new List<int>();
 		for (int i = 1; i <= count; i++) {
-			string currentIndex = prefix;
+			string columnKey = prefix;
 			// With count 1 the prefix is the key itself; otherwise keys are prefix1, prefix2 and
 			// so on; empty or non-integer cells are skipped.
 			if (count > 1) {
-				currentIndex += i.ToString();
+				columnKey += i.ToString();
 			}
-			string value = ValueForKey(index, currentIndex);
+			string value = ValueForKey(index, columnKey);
 			if (string.IsNullOrEmpty(value)) {
 				continue;
 			}
-			int result = 0;
 			try {
-				result = Convert.ToInt32(value);
-				resultList.Add(result);
+				resultList.Add(Convert.ToInt32(value));
 			} catch {}
 		}
 		return resultList.ToArray();

@@ -12,8 +12,8 @@ public class DMEndingConditionPanel : MonoBehaviour {
             if (stage.Is100Kill) {
                 int killCount = Mathf.Max(stage.KillCount, 0);
                 // A kill count of 1 or less uses the singular label.
-                string str = killCount > 1 ? "Label.KillsLeft" : "Label.KillLeft";
-                text = string.Format(SmartLocalization.LanguageManager.Instance.GetTextValue(str), killCount);
+                string labelKey = killCount > 1 ? "Label.KillsLeft" : "Label.KillLeft";
+                text = string.Format(SmartLocalization.LanguageManager.Instance.GetTextValue(labelKey), killCount);
                 endingConditionLabel.resizeTextMaxSize = 32;
             }
             else {

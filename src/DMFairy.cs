@@ -34,11 +34,11 @@ public class DMFairy : MonoBehaviour {
         var stage = DMGameManager.Instance.Stage;
         var stageTable = DMTableManager.Instance.StageTable;
         var monsterTable = DMTableManager.Instance.MonsterTable;
-        var gold1 = stageTable.IntValueForKey(stage, "gold");
-        var gold2 = monsterTable.FloatValueForKey(identifier, "gold*");
+        var baseGold = stageTable.IntValueForKey(stage, "gold");
+        var goldMultiplier = monsterTable.FloatValueForKey(identifier, "gold*");
         // Reward per tap is stage gold times the fairy's row multiplier, truncated, e.g. 40 * 1.5
         // = 60.
-        Amount = (ulong)(gold1 * gold2);
+        Amount = (ulong)(baseGold * goldMultiplier);
 
         // Refilled on every enable, so a pooled fairy starts with full taps again.
         NumberOfHits = MaxNumberOfHits;

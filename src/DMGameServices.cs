@@ -192,14 +192,14 @@ public class DMGameServices : MonoBehaviour
 
     static void checkAndIncreaseAchievementForGoal(string trigger, int goal = 1)
     {
-        int achievement = GetAchievement(trigger);
+        int count = GetAchievement(trigger);
 
         // Adding one and clamping cannot keep this from going negative: at int.MaxValue the sum
         // wraps to int.MinValue before Clamp sees it, and Clamp then returns 0.
-        achievement = Mathf.Clamp(achievement + 1, 0, int.MaxValue);
-        SetAchievement(trigger, achievement);
+        count = Mathf.Clamp(count + 1, 0, int.MaxValue);
+        SetAchievement(trigger, count);
 
-        checkAchievementWithValueForGoal(trigger, achievement, goal);
+        checkAchievementWithValueForGoal(trigger, count, goal);
     }
 
     public static int GetAchievement(string trigger)
@@ -235,14 +235,14 @@ public class DMGameServices : MonoBehaviour
 
         // If no row has a matching trigger, the id stays empty and is still passed to
         // ReportProgress.
-        string stringId = string.Empty;
+        string achievementID = string.Empty;
         for (int i = 0; i < achievementTable.NumberOfItems; i++)
         {
             string tableTrigger = achievementTable.ValueForKey(i, "trigger");
 
             if (trigger.Equals(tableTrigger))
             {
-                stringId = achievementTable.ValueForKey(i, DMGameServices.AchievementKey);
+                achievementID = achievementTable.ValueForKey(i, DMGameServices.AchievementKey);
                 break;
             }
         }
@@ -252,7 +252,7 @@ public class DMGameServices : MonoBehaviour
         if (!IsLoggedIn)
             return;
 
-        Social.ReportProgress(stringId, 100f, (bool result) => {});
+        Social.ReportProgress(achievementID, 100f, (bool result) => {});
     }
     #endregion
 }

@@ -138,25 +138,25 @@ public class DMGenerator : MonoBehaviour {
 	/// the listed prefab paths in table order.
 	/// </summary>
 	private string[] loadMonstersWithPrefix(string prefix, int count = 5) {
-		int[] loads = stageTable.IntList(currentStage, prefix, count);
+		int[] monsterIDs = stageTable.IntList(currentStage, prefix, count);
 		List<string> names = new List<string>();
-		for(int i=0; i<loads.Length; i++) {
-			int stageKey = loads[i];
+		for(int i=0; i<monsterIDs.Length; i++) {
+			int monsterID = monsterIDs[i];
 			do {
-				string instancePath = DMTableManager.Instance.MonsterTable.ValueForKey(stageKey, "prefab");
+				string instancePath = DMTableManager.Instance.MonsterTable.ValueForKey(monsterID, "prefab");
 				GameObject[] instances = DMResourceManager.Instance.LoadPath(instancePath, 10);
 				foreach(GameObject instance in instances) {
-					DMMonster.MonsterWithInstance(instance, stageKey, true, false);
+					DMMonster.MonsterWithInstance(instance, monsterID, true, false);
 				}
 				// Only the listed monster's summon is followed; a summoned monster's own summon is
 				// not loaded, so the loop runs at most twice.
-				if(stageKey == loads[i]) {
+				if(monsterID == monsterIDs[i]) {
 					names.Add(instancePath);
-					stageKey = DMTableManager.Instance.MonsterTable.IntValueForKey(stageKey, "summon_monster_id");
+					monsterID = DMTableManager.Instance.MonsterTable.IntValueForKey(monsterID, "summon_monster_id");
 				} else {
-					stageKey = 0;
+					monsterID = 0;
 				}
-			} while(stageKey > 0);
+			} while(monsterID > 0);
 		}
 		return names.ToArray();
 	}
@@ -175,11 +175,11 @@ public class DMGenerator : MonoBehaviour {
 		};
 		
 		// Lanes 0, 1, 2 map to locations 1, 0, -1; with no control only the centre lane spawns.
-		for(int l=0; l<3; l++) {
-			if(DMStage.Instance.IsNoControl && l != 1)
+		for(int lane=0; lane<3; lane++) {
+			if(DMStage.Instance.IsNoControl && lane != 1)
 				continue;
 			
-			int location = l * -1 + 1;
+			int location = lane * -1 + 1;
 			
 			// One roll per lane walks the cumulative rates of every slot in order, so the first
 			// slot whose running total exceeds the roll wins and at most one object spawns per

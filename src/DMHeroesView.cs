@@ -12,8 +12,8 @@ public class DMHeroesView : DMCollectionView {
             var heroTable = DMTableManager.Instance.HeroTable;
 
             for (int i = 1; i <= heroTable.NumberOfItems; i++) {
-                GameObject _heroCard = Instantiate(heroCard);
-                DMHeroCard card = _heroCard.GetComponent<DMHeroCard>();
+                GameObject cardObject = Instantiate(heroCard);
+                DMHeroCard card = cardObject.GetComponent<DMHeroCard>();
                 card.heroID = i;
                 AddChildren(card);
             }

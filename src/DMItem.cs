@@ -18,8 +18,6 @@ public class DMItem : DMThing {
         AddRigidbody();
     }
 
-    private static Dictionary<string, int> lb;
-
     public void Reset() {
         var itemTable = DMTableManager.Instance.ItemTable;
         Behaviour = itemTable.ValueForKey(Identifier, "behaviour");

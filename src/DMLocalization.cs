@@ -13,15 +13,15 @@ public class DMLocalization : MonoBehaviour {
 	/// </summary>
 	public static string SystemLanguage {
 		get {
-			string name = "en";
+			string languageCode = "en";
 			string system = LanguageManager.Instance.GetSystemLanguageEnglishName();
 			foreach(var language in LanguageManager.Instance.GetSupportedLanguages()) {
 				if(language.englishName.Equals(system)) {
-					name = language.languageCode;
+					languageCode = language.languageCode;
 					break;
 				}
 			}
-			return name;
+			return languageCode;
 		}
 	}
 	

@@ -81,19 +81,19 @@ public class DMMonster : DMLiving {
         var monsterTable = DMTableManager.Instance.MonsterTable;
         var stageTable = DMTableManager.Instance.StageTable;
         var stage = DMGameManager.Instance.Stage;
-        var hp1 = monsterLevelTable.FloatValueForKey(stage, "hp");
-        var att1 = monsterLevelTable.FloatValueForKey(stage, "attack");
-        var gold1 = stageTable.IntValueForKey(stage, "gold");
-        var hp2 = monsterTable.FloatValueForKey(Identifier, "hp*");
-        var att2 = monsterTable.FloatValueForKey(Identifier, "attack*");
-        var gold2 = monsterTable.FloatValueForKey(Identifier, "gold*");
+        var baseHP = monsterLevelTable.FloatValueForKey(stage, "hp");
+        var baseAttack = monsterLevelTable.FloatValueForKey(stage, "attack");
+        var baseGold = stageTable.IntValueForKey(stage, "gold");
+        var hpMultiplier = monsterTable.FloatValueForKey(Identifier, "hp*");
+        var attackMultiplier = monsterTable.FloatValueForKey(Identifier, "attack*");
+        var goldMultiplier = monsterTable.FloatValueForKey(Identifier, "gold*");
         // HP is stage base times monster multiplier, e.g. 100 * 1.5 = 150; damage multiplier stays
         // separate in AttackMultiplier.
-        HP = MaxHP = hp1 * hp2;
-        Attack = att1;
-        AttackMultiplier = att2;
+        HP = MaxHP = baseHP * hpMultiplier;
+        Attack = baseAttack;
+        AttackMultiplier = attackMultiplier;
         Defense = 0.0f;
-        Gold = (ulong)(gold1 * gold2);
+        Gold = (ulong)(baseGold * goldMultiplier);
         Invincible = monsterTable.BoolValueForKey(Identifier, "invincible");
         Missile = monsterTable.BoolValueForKey(Identifier, "missile");
         Point = monsterTable.FloatValueForKey(Identifier, "point");

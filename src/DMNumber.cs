@@ -59,15 +59,15 @@ public class DMNumber : MonoBehaviour {
 		
 		// Five digit bones hold at most 99999; larger values show 99999.
 		int clampedValue = Mathf.Clamp(Value, 0, 99999);
-		string target = clampedValue.ToString();
+		string digits = clampedValue.ToString();
 		
 		// Place_4 shows the first digit, so a 3-digit value fills places 4 to 2 and hides 1 and 0.
 		for(int i=4; i>=0; i--) {
 			int j = 4-i;
 			string placeName = "Place_" + i.ToString();
-			if(j < target.Length) {
-				string t = target.Substring(j, 1);
-				int value = int.Parse(t);
+			if(j < digits.Length) {
+				string digit = digits.Substring(j, 1);
+				int value = int.Parse(digit);
 				boneAnimation.HideBone(placeName, false);
 				boneAnimation.Play(placeName);
 				boneAnimation.ForceAnimationEvent(placeName, value);
@@ -79,7 +79,7 @@ public class DMNumber : MonoBehaviour {
 		Vector3 position = transform.localPosition;
 		// Shifts right 0.2 per missing digit to keep shorter numbers centred; 123 moves 0.4. This
 		// adds on every refresh.
-		position.x += (5-target.Length) * 0.2f;
+		position.x += (5-digits.Length) * 0.2f;
 		transform.localPosition = position;
 	}
 }

@@ -108,10 +108,10 @@ public class DMPlayer : DMLiving {
     }
 
     public void BeginFeverAnimation() {
-        var prefab = DMResourceManager.Instance.FetchPath("Effects/Fever");
-        if (prefab) {
-            prefab.transform.parent = transform;
-            prefab.transform.localPosition = Vector3.zero;
+        var feverEffect = DMResourceManager.Instance.FetchPath("Effects/Fever");
+        if (feverEffect) {
+            feverEffect.transform.parent = transform;
+            feverEffect.transform.localPosition = Vector3.zero;
         }
     }
 
@@ -160,13 +160,13 @@ public class DMPlayer : DMLiving {
         var path = DMTableManager.Instance.HeroTable.ValueForKey(Identifier, "prefab");
         var prefab = Resources.Load<GameObject>(path);
         if (prefab) {
-            var playerPrefab = Instantiate(prefab);
-            if (playerPrefab) {
-                playerPrefab.transform.parent = transform;
-                playerPrefab.transform.localPosition = Vector3.zero;
-                // Raw quaternion rather than Euler angles; left as is.
-                playerPrefab.transform.localRotation = new Quaternion(0.0f, 180.0f, 0.0f, 0.0f);
-                boneAnimation = playerPrefab.GetComponent<BoneAnimation>();
+            var model = Instantiate(prefab);
+            if (model) {
+                model.transform.parent = transform;
+                model.transform.localPosition = Vector3.zero;
+                // Raw quaternion rather than Euler angles.
+                model.transform.localRotation = new Quaternion(0.0f, 180.0f, 0.0f, 0.0f);
+                boneAnimation = model.GetComponent<BoneAnimation>();
             }
         }
     }
@@ -216,8 +216,7 @@ public class DMPlayer : DMLiving {
         if (DMStage.Instance.IsStar) { return; }
         // Monster damage uses monster attack times its multiplier minus player defense; star mode
         // makes the player immune.
-        float damagePercent = monster.AttackMultiplier;
-        var damage = HitWithAttack(monster.Attack, false, damagePercent, isRange: true);
+        var damage = HitWithAttack(monster.Attack, false, monster.AttackMultiplier, isRange: true);
         // Records damage dealt to the player so kill healing can be capped by it.
         monster.DamageAttacked += damage;
         DMNumber.Number("Red", (int)damage, null, transform.localPosition + new Vector3(0.0f, 0.0f, -1f));
@@ -234,12 +233,12 @@ public class DMPlayer : DMLiving {
     public void Heal(float amount = 1.0f, bool showEffect = true, float? maxAmount = null) {
         // amount is a fraction of MaxHP, optionally capped as an absolute value: MaxHP 500, 0.1
         // with cap 30 heals 30.
-        var amount2 = MaxHP * amount;
+        var healAmount = MaxHP * amount;
         if (maxAmount.HasValue) {
-            amount2 = Mathf.Min(amount2, maxAmount.Value);
+            healAmount = Mathf.Min(healAmount, maxAmount.Value);
         }
-        HP = Mathf.Clamp(HP + amount2, 0.0f, MaxHP);
-        DMNumber.Number("Green", (int)amount2, null, transform.localPosition + new Vector3(0.0f, 0.0f, -1f));
+        HP = Mathf.Clamp(HP + healAmount, 0.0f, MaxHP);
+        DMNumber.Number("Green", (int)healAmount, null, transform.localPosition + new Vector3(0.0f, 0.0f, -1f));
         if (showEffect) {
             BeginHealAnimation();
             DMSoundManager.PlayEffect("Audio/recover");

@@ -19,7 +19,7 @@ public class DMPoppingGold : MonoBehaviour {
     private float startTime;
     private float endTime;
     private Vector3 startPosition;
-    private Vector3 orth;
+    private Vector3 sidewaysOffset;
 
     private static GameObject goldTargetObject = null;
     private static Vector3 target = Vector3.zero;
@@ -36,11 +36,11 @@ public class DMPoppingGold : MonoBehaviour {
 
     public static DMPoppingGold PoppingGoldAtPosition(Vector3 position, ulong amount = 0) {
         ResetTargetPosition();
-        var prefab = DMResourceManager.Instance.FetchPath("Effects/Popping Gold");
-        if (prefab) {
+        var coin = DMResourceManager.Instance.FetchPath("Effects/Popping Gold");
+        if (coin) {
             position.z = PositionZ;
-            prefab.transform.position = position;
-            var poppingGold = prefab.GetComponent<DMPoppingGold>();
+            coin.transform.position = position;
+            var poppingGold = coin.GetComponent<DMPoppingGold>();
             if (poppingGold) {
                 poppingGold.transform.localScale = new Vector3(Zoom, Zoom, 1.0f);
                 poppingGold.Amount = amount;
@@ -48,7 +48,7 @@ public class DMPoppingGold : MonoBehaviour {
                 return poppingGold;
             }
         } else {
-            // Without a pooled prefab the gold is credited at once, so no gold is lost.
+            // Without a pooled coin the gold is credited at once, so no gold is lost.
             DMGameManager.Instance.AddGoldAmount(amount);
             DMSoundManager.PlayEffect("Audio/keepcoin");
         }
@@ -58,7 +58,7 @@ public class DMPoppingGold : MonoBehaviour {
     public static void GeneratePoppingGoldAtPosition(Vector3 position, ulong amount, bool willAdjustPosition = false) {
         // Player gold multiplier applies once here, rounded up; float precision limits very large
         // amounts.
-        amount = (ulong)Mathf.CeilToInt(amount * (float)DMPlayer.Instance.GoldMultiplier);
+        amount = (ulong)Mathf.CeilToInt(amount * DMPlayer.Instance.GoldMultiplier);
         SmoothMoves.AnimationManager.Instance.StartCoroutine(routineGeneratePoppingGoldAtPosition(position, amount, willAdjustPosition));
     }
 
@@ -71,9 +71,9 @@ public class DMPoppingGold : MonoBehaviour {
         // Splits into at most 9 coins of up to 5, plus one remainder coin: 67 gives nine coins of
         // 5 and one of 22.
         for (var i = 0; i < (MaxNumberOfPartialGold - 1) && goldLeft > 0; i++) {
-            var goldReduce = MaxPartialGoldAmount > goldLeft ? goldLeft : MaxPartialGoldAmount;
-            goldList.Add(goldReduce);
-            goldLeft -= goldReduce;
+            var coinAmount = MaxPartialGoldAmount > goldLeft ? goldLeft : MaxPartialGoldAmount;
+            goldList.Add(coinAmount);
+            goldLeft -= coinAmount;
         }
         if (goldLeft > 0) {
             goldList.Add(goldLeft);
@@ -109,19 +109,19 @@ public class DMPoppingGold : MonoBehaviour {
         endTime = startTime + duration;
         var movement = (target - startPosition).normalized;
         // Random sideways offset perpendicular to the path bends each coin differently.
-        orth = new Vector3(movement.y, -1.0f * movement.x, 0.0f).normalized * Random.Range(-1.8f, 1.8f);
+        sidewaysOffset = new Vector3(movement.y, -1.0f * movement.x, 0.0f).normalized * Random.Range(-1.8f, 1.8f);
     }
 
     private void handleMove() {
         var distance = Mathf.Max(Vector3.Distance(target, startPosition), 0.0f);
-        var delta1 = time - startTime;
-        var delta2 = 0.5f * Acceleration * delta1 * delta1;
+        var elapsed = time - startTime;
+        var travelled = 0.5f * Acceleration * elapsed * elapsed;
         // Zero distance divides to infinity or NaN; Clamp01 caps infinity at the target.
-        var percent = Mathf.Clamp01(delta2 / distance);
+        var percent = Mathf.Clamp01(travelled / distance);
         var position = Vector3.Lerp(startPosition, target, percent);
         position.z = startPosition.z;
         // Parabolic bulge is zero at both ends and peaks mid-path.
-        position += orth * (-4.0f * Mathf.Pow((percent - 0.5f), 2) + 1.0f);
+        position += sidewaysOffset * (-4.0f * Mathf.Pow((percent - 0.5f), 2) + 1.0f);
         transform.position = position;
     }
 

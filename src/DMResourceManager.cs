@@ -141,11 +141,11 @@ public class DMResourceManager
 		{
 			// Prefer numbered variants path_0 to path_9, cycling by i % 10, and fall back to the
 			// bare path; with count 15, copies 10 to 14 reuse _0 to _4.
-			GameObject go = Resources.Load<GameObject>(path + "_" + (i % 10));
-			if(!go) go = Resources.Load<GameObject>(path);
-			if(go)
+			GameObject prefab = Resources.Load<GameObject>(path + "_" + (i % 10));
+			if(!prefab) prefab = Resources.Load<GameObject>(path);
+			if(prefab)
 			{
-				GameObject instance = (GameObject)GameObject.Instantiate(go);
+				GameObject instance = GameObject.Instantiate(prefab);
 				if(instance)
 				{
 					instance.transform.parent = SmoothMoves.AnimationManager.Instance.transform;

@@ -86,15 +86,15 @@ public class DMSave : MonoBehaviour {
             // A saved set replaces the default, so an empty saved string gives an empty set.
             set = new HashSet <int> ();
             string values = LoadString(key);
-            string[] sharedLinks = values.Split (new char[] {","[0]});
+            string[] parts = values.Split (new char[] {","[0]});
 
-            for (int i = 0; i < sharedLinks.Length; ++i) {
-                if (string.IsNullOrEmpty (sharedLinks [i])) {
+            for (int i = 0; i < parts.Length; ++i) {
+                if (string.IsNullOrEmpty (parts [i])) {
                     continue;
                 }
                 // int.Parse throws on a piece that is not a number.
-                int link = int.Parse (sharedLinks [i]);
-                set.Add (link);
+                int value = int.Parse (parts [i]);
+                set.Add (value);
             }
             return set;
         } 

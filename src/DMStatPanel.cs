@@ -35,23 +35,23 @@ public class DMStatPanel : MonoBehaviour {
 		DMPlayer player = DMPlayer.Instance;
 		if (player == null) return;
 
-		// Worked example: MaxStage 3 gives hpRatio 8 and atkRatio 4, shown as the base value plus
-		// that stage bonus.
+		// Worked example: MaxStage 3 gives hpStageBonus 8 and atkStageBonus 4, shown as the base
+		// value plus that stage bonus.
 		int stage = DMGameManager.Instance.MaxStage;
-		float hpRatio = 4f * (stage - 1);
-		float atkRatio = 2f * (stage - 1);
+		float hpStageBonus = DMPlayer.AdditionalHPPerStage * (stage - 1);
+		float atkStageBonus = DMPlayer.AdditionalAttackPerStage * (stage - 1);
 
-		float hp = player.MaxHP - hpRatio;
-		float atk = player.Attack - atkRatio;
+		float hp = player.MaxHP - hpStageBonus;
+		float atk = player.Attack - atkStageBonus;
 		// CriticalRatio 0.5 gives 1 + 0.5*200/100 = 2, which scales both attack and its stage
 		// bonus.
-		float cri = 1f + ((float)player.CriticalRatio * 200f / 100f);
+		float cri = 1f + (player.CriticalRatio * DMPlayer.CriticalDamage / 100f);
 		float def = player.Defense;
 		atk *= cri;
-		atkRatio *= cri;			
+		atkStageBonus *= cri;			
 
-		hpLabel.text = hp.ToString("N0") + "+" + hpRatio.ToString("N0");
-		attackLabel.text = atk.ToString("N0") + "+" + atkRatio.ToString("N0");
+		hpLabel.text = hp.ToString("N0") + "+" + hpStageBonus.ToString("N0");
+		attackLabel.text = atk.ToString("N0") + "+" + atkStageBonus.ToString("N0");
 		defenseLabel.text = def.ToString("N0");
 	}
 }

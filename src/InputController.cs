@@ -128,24 +128,24 @@ public class InputController : MonoBehaviour {
 		case InputState.Playing:
 			float curTime = Time.time - startPlayback;
 
-			bool wait = true;
+			bool keepPosting = true;
 			// Posts every entry whose time has been reached this frame, so entries recorded in the
 			// same frame replay together; at 1.5s, entries at 1.4 and 1.5 both post.
-			while (wait) {
+			while (keepPosting) {
 				// After the last entry, playback ends and the character returns to start.
 				if (inputData == null || playbackIndex >= inputData.Count) {
 					inputState = InputState.None;
 					if (Character.Instance) {
 						Character.Instance.Reset();
 					}
-					wait = false;
+					keepPosting = false;
 				} else if (curTime > inputData[playbackIndex].time || Mathf.Approximately(curTime, inputData[playbackIndex].time)) {
 					var ht = new Hashtable();
 					ht.Add(Character.moveDirectionKey, inputData[playbackIndex].dir);
 					NotificationCenter.defaultCenter.PostNotification(this, Character.moveNotification, ht);
 					playbackIndex++;
 				} else {
-					wait = false;
+					keepPosting = false;
 				}
 			}
 		

@@ -52,15 +52,15 @@ public class NotificationCenter {
 		if (notifications == null) {
 			notifications = new Dictionary<string, List<RegisteredNotification>>();
 		}
-		List<RegisteredNotification> cb;
-		if (!notifications.TryGetValue(notificationName.ToLower(), out cb)) {
-			cb = new List<RegisteredNotification>();
-			notifications.Add(notificationName.ToLower(), cb);
+		List<RegisteredNotification> cbs;
+		if (!notifications.TryGetValue(notificationName.ToLower(), out cbs)) {
+			cbs = new List<RegisteredNotification>();
+			notifications.Add(notificationName.ToLower(), cbs);
 		}
-		if (cb != null) {
+		if (cbs != null) {
 			// Registering the same callback twice adds two entries, so it runs twice per post;
 			// RemoveObserver removes all matching entries.
-			cb.Add(new RegisteredNotification(callback, false));
+			cbs.Add(new RegisteredNotification(callback, false));
 		}
 	}
 
@@ -71,13 +71,13 @@ public class NotificationCenter {
 		if (notifications == null) {
 			notifications = new Dictionary<string, List<RegisteredNotification>>();
 		}
-		List<RegisteredNotification> cb;
-		if (!notifications.TryGetValue(notificationName.ToLower(), out cb)) {
-			cb = new List<RegisteredNotification>();
-			notifications.Add(notificationName.ToLower(), cb);
+		List<RegisteredNotification> cbs;
+		if (!notifications.TryGetValue(notificationName.ToLower(), out cbs)) {
+			cbs = new List<RegisteredNotification>();
+			notifications.Add(notificationName.ToLower(), cbs);
 		}
-		if (cb != null) {
-			cb.Add(new RegisteredNotification(callback, true));
+		if (cbs != null) {
+			cbs.Add(new RegisteredNotification(callback, true));
 		}
 	}
 	
@@ -89,18 +89,18 @@ public class NotificationCenter {
 		if (notificationName == string.Empty || callback == null || notifications == null)
 			return false;
 		
-		List<RegisteredNotification> cb;
-		if (notifications.TryGetValue(notificationName.ToLower(), out cb)) {
+		List<RegisteredNotification> cbs;
+		if (notifications.TryGetValue(notificationName.ToLower(), out cbs)) {
 			int removed = 0;
-			int total = cb.Count;
+			int total = cbs.Count;
 
 			int i = 0;
 			// i advances only when nothing was removed, because RemoveAt shifts later entries into
 			// index i.
 			while (i < total) {
-				if (cb[i].callback == callback) {
-					cb[i].callback = null;
-					cb.RemoveAt(i);
+				if (cbs[i].callback == callback) {
+					cbs[i].callback = null;
+					cbs.RemoveAt(i);
 					total--;
 					removed++;
 				} else {
@@ -132,17 +132,17 @@ public class NotificationCenter {
 		
 		if (cbs == null) return;
 
-		int count = 0;
+		int index = 0;
 		// The post walks a copy, so observers added during a callback are not called in this post,
 		// and ones removed during it (RemoveObserver clears their callback) are skipped.
 		List<RegisteredNotification> posting = new List<RegisteredNotification>(cbs);
 		int total = posting.Count;
-		while (count < total) {
-			RegisteredNotification reg = posting[count];
+		while (index < total) {
+			RegisteredNotification reg = posting[index];
 			// Each observer gets its own Notification, but all share the same data Hashtable.
 			Notification notif = new Notification(sender, notificationName.ToLower(), data);
 			RegisteredNotification.notificationDelegate cb = reg.callback;
-			count++;
+			index++;
 			if (cb == null) continue;
 
 			if (reg.once) {
