@@ -41,8 +41,7 @@ public class DMAnimation : MonoBehaviour {
         blur.enabled = true;
         while (Time.unscaledTime < endTime) {
             var progress = Mathf.InverseLerp(startTime, endTime, Time.unscaledTime);
-            var value = Mathf.Lerp(fromValue, toValue, progress);
-            blur.blurSize = value;
+            blur.blurSize = Mathf.Lerp(fromValue, toValue, progress);
             yield return null;
         }
         blur.blurSize = toValue;
@@ -87,8 +86,7 @@ public class DMAnimation : MonoBehaviour {
 
         while (Time.unscaledTime < endTime) {
             var progress = Mathf.InverseLerp(startTime, endTime, Time.unscaledTime);
-            var value = Mathf.Lerp(fromValue, toValue, progress);
-            canvasGroup.alpha = value;
+            canvasGroup.alpha = Mathf.Lerp(fromValue, toValue, progress);
             yield return null;
         }
         canvasGroup.alpha = toValue;
@@ -116,8 +114,7 @@ public class DMAnimation : MonoBehaviour {
             if (ease != null) {
                 progress = Mathf.Pow(progress, (float)ease);
             }
-            var value = Vector2.Lerp(fromValue, toValue, progress);
-            rectTransform.anchoredPosition = value;
+            rectTransform.anchoredPosition = Vector2.Lerp(fromValue, toValue, progress);
             yield return null;
         }
         rectTransform.anchoredPosition = toValue;

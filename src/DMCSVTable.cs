@@ -10,14 +10,12 @@ public class DMCSVTable
 	
 	public static DMCSVTable TableFromPath(string path, bool hasHeader = true, bool hasIndex = true)
 	{		
-		var textAsset = Resources.Load<TextAsset>(path);		
-		return TableFromTextAsset(textAsset, hasHeader, hasIndex);
+		return TableFromTextAsset(Resources.Load<TextAsset>(path), hasHeader, hasIndex);
 	}
 	
 	public static DMCSVTable TableFromTextAsset(TextAsset textAsset, bool hasHeader = true, bool hasIndex = true)
 	{
-		var text = textAsset.text;
-		return TableFromText(text, hasHeader, hasIndex);		
+		return TableFromText(textAsset.text, hasHeader, hasIndex);		
 	}
  
 	public static DMCSVTable TableFromText(string text, bool hasHeader = true, bool hasIndex = true)

@@ -521,7 +521,7 @@ public class DMGameManager
         }
         if (isDiscount) {
             // The discount goes through float, so 4000 becomes 2000.
-            price = (ulong)((float)price * DiscountRate);
+            price = (ulong)(price * DiscountRate);
         }
         return price;
     }

@@ -338,7 +338,6 @@ public class DMGenerator : MonoBehaviour {
 	/// the component.
 	/// </summary>
 	private void translateToSpawnPosition(GameObject instance) {
-		Vector3 position = DMGuide.Spawn;
-		instance.transform.position = position;
+		instance.transform.position = DMGuide.Spawn;
 	}
 }

@@ -161,7 +161,7 @@ public class DMMainController : MonoBehaviour {
 	public void PressedEffectItem() {
 		int index = DMSoundManager.EffectVolumeIndex;
 		index--;
-		if (index < 0) index = 3;
+		if (index < DMSoundManager.MinVolumeIndex) index = DMSoundManager.MaxVolumeIndex;
 		DMSoundManager.EffectVolumeIndex = index;
 		UI.RefreshIcons();
 	}
@@ -169,7 +169,7 @@ public class DMMainController : MonoBehaviour {
 	public void PressedMusicItem() {
 		int index = DMSoundManager.MusicVolumeIndex;
 		index--;
-		if (index < 0) index = 3;
+		if (index < DMSoundManager.MinVolumeIndex) index = DMSoundManager.MaxVolumeIndex;
 		DMSoundManager.MusicVolumeIndex = index;
 		UI.RefreshIcons();
 	}

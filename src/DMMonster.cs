@@ -160,8 +160,7 @@ public class DMMonster : DMLiving {
             // Only ordinary monsters can crit; a crit doubles damage and also hits every other
             // monster.
             isCritical = Random.Range(0.0f, 1.0f) < player.CriticalRatio;
-            var criticalValue = isCritical ? 200.0f : 100.0f;
-            var criticalDamage = criticalValue;
+            var criticalDamage = isCritical ? DMPlayer.CriticalDamage : 100.0f;
             damage = HitWithAttack(player.Attack, false , 1.0f, criticalDamage, isRange: true);
         }
 

@@ -168,16 +168,14 @@ public class DMSoundManager : SoundManager {
 
 	public static void PauseBackgroundMusic()
 	{
-		AudioSource source = sharedAudioSource;
-		source.Pause();
+		sharedAudioSource.Pause();
 	}
 
 	public static void StopBackgroundMusic()
 	{
-		AudioSource source = sharedAudioSource;
 		// Disabling stops playback; Resume re-enables it without reassigning the clip, and
 		// PlayMusic re-enables it for a new clip.
-		source.enabled = false;
+		sharedAudioSource.enabled = false;
 	}
 
 	public static void ResumeBackgroundMusic()

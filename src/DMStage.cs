@@ -256,12 +256,12 @@ public class DMStage : MonoBehaviour
 	
 	public float FeverPointProgress
 	{
-		get { return Mathf.Clamp01((float)FeverPoint / MaxFeverPoint); }
+		get { return Mathf.Clamp01(FeverPoint / MaxFeverPoint); }
 	}
 	
 	public float FeverGuideProgress
 	{
-		get { return Mathf.Clamp01((float)FeverPointNext / MaxFeverPoint); }
+		get { return Mathf.Clamp01(FeverPointNext / MaxFeverPoint); }
 	}
 	
 	public float FeverGuideProgressDefault

@@ -48,6 +48,6 @@ public class DMStatusPanel : MonoBehaviour {
 		var mngr = DMGameManager.Instance;
 		// A combo of 800 fills the bar, 400 fills half; Unity clamps fillAmount to 0..1, so higher
 		// combos show full.
-		comboPointBar.fillAmount = (float)(mngr.Combo) / 800f;
+		comboPointBar.fillAmount = mngr.Combo / DMGameManager.MaxComboValue;
 	}
 }

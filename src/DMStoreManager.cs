@@ -20,8 +20,7 @@ public class DMStoreManager : MonoBehaviour, IStoreAssets {
     {
         get
         {
-            string key = "prod_id_android";
-            return key;
+            return "prod_id_android";
         }
     }
 

@@ -8,7 +8,7 @@ public class DMStoreView : DMCollectionView {
 		if (cards.Count == 0) {
 			var table = DMTableManager.Instance.StoreTable;
 			for (int i=0; i<table.NumberOfItems; i++) {
-				GameObject obj = GameObject.Instantiate(storeCard) as GameObject;
+				GameObject obj = GameObject.Instantiate(storeCard);
 				var card = obj.GetComponent<DMStoreCard>();
 				card.Index = i;
 				AddChildren(card);

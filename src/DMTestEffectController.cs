@@ -40,7 +40,7 @@ public class DMTestEffectController : MonoBehaviour {
 	IEnumerator hit() {
 		GameObject instance = DMResourceManager.Instance.FetchPath("Effects/Hit");
 
-		yield return new WaitForSeconds(0.5f);
+		yield return new WaitForSeconds(DMEffect.HitDuration);
 
 		instance.SetActive(false);
 	}

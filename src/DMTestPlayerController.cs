@@ -28,7 +28,7 @@ public class DMTestPlayerController : MonoBehaviour
 				// fixed order.
 				var zPosition = i * -0.1f;
 				var position = new Vector3(xPosition, yPosition, zPosition);
-				GameObject instance = Instantiate(prefab, position, Quaternion.identity) as GameObject;
+				GameObject instance = Instantiate(prefab, position, Quaternion.identity);
 				// Raw quaternion components, not Euler angles; Unity normalises this to a half
 				// turn about Y, mirroring each character.
 				instance.transform.localRotation = new Quaternion(0.0f, 180.0f, 0.0f, 0.0f);

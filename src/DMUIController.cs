@@ -226,14 +226,12 @@ public class DMUIController : MonoBehaviour
 	
 	void refreshSettingsButton(float duration = 0.5f)
 	{
-		float duration_ = duration;
-		FadeMoveYEnableToWithState(settingsButton, "main", 0, 50, duration_);
+		FadeMoveYEnableToWithState(settingsButton, "main", 0, 50, duration);
 	}
 
 	void refreshPauseButton(float duration = 0.5f)
 	{
-		float duration_ = duration;
-		FadeMoveYEnableToWithState(pauseButton, "play", 0, 50, duration_);
+		FadeMoveYEnableToWithState(pauseButton, "play", 0, 50, duration);
 	}		
 
 	void refreshHomeButton(float duration = 0.5f)
@@ -271,8 +269,7 @@ public class DMUIController : MonoBehaviour
 	
 	void refreshStatsPanel(float duration = 0.5f)
 	{
-		float duration_ = duration;
-		FadeMoveYEnableToWithState(statsPanel, "main", 0, 50, duration_);
+		FadeMoveYEnableToWithState(statsPanel, "main", 0, 50, duration);
 	}
 	
 	void refreshFeverPanel(float duration = 0.5f)

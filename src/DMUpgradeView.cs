@@ -10,7 +10,7 @@ public class DMUpgradeView : DMCollectionView {
 				// A stat whose card fails to create or load is skipped without notice, so fewer
 				// than six cards may appear.
 				try {
-					GameObject obj = GameObject.Instantiate(statCard) as GameObject;
+					GameObject obj = GameObject.Instantiate(statCard);
 					var card = obj.GetComponent<DMStatCard>();
 					card.LoadForStat(stat);
 					AddChildren(card);
