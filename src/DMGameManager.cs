@@ -307,7 +307,7 @@ public class DMGameManager
 
     public void HandleClearStage()
     {
-        // check for archievement
+        // check for achievement
         DMGameServices.CheckAchievement("clear_stage");
 
         int achievedLevel = MaxStage;
